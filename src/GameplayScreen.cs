@@ -290,7 +290,7 @@ namespace TheDeepCave2
 
             Global.sharedSaveDevice.PromptForDevice();
             this.saveDevice = Global.sharedSaveDevice;
-            Global.sharedSaveDevice.Load("TheDeepCaveSave", "CaveBottomSave1.sav", DeserializeSave);
+            loaded = Global.sharedSaveDevice.Load("TheDeepCaveSave", "CaveBottomSave1.sav", DeserializeSave);
 
             return loaded;
         }
@@ -2169,7 +2169,7 @@ namespace TheDeepCave2
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             
             ScrollCamera(spriteBatch.GraphicsDevice.Viewport);
-            Matrix translation = Matrix.CreateTranslation(-cameraPositionXAxis, -cameraPositionYAxis, 0);
+            Matrix translation = Matrix.CreateTranslation(-cameraPositionXAxis, -cameraPositionYAxis, 0) * Matrix.CreateScale(cam.Zoom);
             spriteBatch.Begin
             (
                     SpriteSortMode.Immediate,
@@ -2452,6 +2452,7 @@ namespace TheDeepCave2
             Color energyColor = new Color(255, 255, 255, 200);
 
             spriteBatch.DrawString(fontSmall, "Energy", new Vector2(80, 47), energyColor);
+            spriteBatch.DrawString(fontSmall, level, new Vector2(80, 87), energyColor);
 
             if (player.IsAlive == false)
             {

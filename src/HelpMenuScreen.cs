@@ -94,7 +94,7 @@ namespace TheDeepCave2
             Rectangle buttonFrameRect = new Rectangle((int)buttonOrigin.X - 32 - 2, (int)buttonOrigin.Y - 16 - 2, (int)buttonDimOuter.X + 64 + 4, (int)buttonDimOuter.Y + 32 + 4);
 
             // Colour that fades with the screen transition
-            Color bgCol = new Color(255, 255, 255, TransitionAlpha);
+            Color bgCol = new Color(255, 255, 255, (int)TransitionAlpha);
             // Immediate mode draws in call order: frame, then box, then text.
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
             spriteBatch.Draw(frameTexture, buttonFrameRect, bgCol);

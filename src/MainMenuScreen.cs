@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GYCTLibrary;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -60,6 +59,8 @@ namespace TheDeepCave2
             // Hook up menu event handlers.
             buyGameMenuEntry.Selected += BuyGameMenuEntrySelected;
             newGameMenuEntry.Selected += NewGameMenuEntrySelected;
+            newGameExtendedMenuEntry.Selected += NewGameExtendedMenuEntrySelected;
+            loadGameMenuEntry.Selected += LoadGameMenuEntrySelected;
             optionsMenuEntry.Selected += OptionGameMenuEntrySelected;
             helpMenuEntry.Selected += HelpGameMenuEntrySelected;
             exitMenuEntry.Selected += OnCancel;
@@ -68,6 +69,8 @@ namespace TheDeepCave2
             if (Guide.IsTrialMode)
                 MenuEntries.Add(buyGameMenuEntry);
             MenuEntries.Add(newGameMenuEntry);
+            MenuEntries.Add(newGameExtendedMenuEntry);
+            MenuEntries.Add(loadGameMenuEntry);
             MenuEntries.Add(optionsMenuEntry);
             MenuEntries.Add(helpMenuEntry);
             MenuEntries.Add(exitMenuEntry);
@@ -124,7 +127,7 @@ namespace TheDeepCave2
             if (!Guide.IsTrialMode)
                 LoadingScreen.Load(ScreenManager, true, "Loading...", e.PlayerIndex, new GameplayScreen("Save/NewGameExtended"));
             else
-                loadGameMenuEntry.Text = "Buy the game to play these levels...";
+                newGameExtendedMenuEntry.Text = "Buy the game to play these levels...";
         }
 
         void LoadGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)

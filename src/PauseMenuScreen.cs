@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GYCTLibrary;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -47,13 +46,16 @@ namespace TheDeepCave2
 
             // Create our menu entries.
             MenuEntry resumeGameMenuEntry = new MenuEntry("Resume Game");
+            MenuEntry saveGameMenuEntry = new MenuEntry("Save Game");
             MenuEntry quitGameMenuEntry = new MenuEntry("Quit To Menu");
 
             // Hook up menu event handlers.
             resumeGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(OnCancel);
+            saveGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(SaveGameMenuEntrySelected);
             quitGameMenuEntry.Selected += new EventHandler<PlayerIndexEventArgs>(QuitGameMenuEntrySelected);
             // Add entries to the menu.
             MenuEntries.Add(resumeGameMenuEntry);
+            MenuEntries.Add(saveGameMenuEntry);
             MenuEntries.Add(quitGameMenuEntry);
 
         }

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+
+namespace TheDeepCave2
+{
+    /// <summary>
+    /// A boss; its kind is its texture (RunAnimation.TextureString). The spider goes down and up
+    /// its thread at spiderPos.X, the cancer jumps between the cancerPos points, and the others
+    /// bounce in Direction inside MaxX, MaxY. Each fires its bullets one by one round a circle
+    /// that starts at the cell.
+    /// </summary>
+    public class Enemy_Boss : Enemy
+    {
+        private const float Speed = 150.0f;
+        private const float FireInterval = 0.4f;
+        /// <summary>
+        /// Seconds between two jumps of the cancer.
+        /// </summary>
+        private const float CancerJumpTime = 2.0f;
+        /// <summary>
+        /// Pixels per update.
+        /// </summary>
+        private const float BulletSpeed = 4.0f;
+
+        public int MaxBullets;
+        public string BulletSpriteString;
+        public string BulletSoundString;
+        [ContentSerializerIgnore]
+        public Vector2 spiderPos;
+        [ContentSerializerIgnore]
+        public List<Tile> animTiles;
+        /// <summary>
+        /// The spider's way along its thread: 1 down, -1 up, 0 not started.
+        /// </summary>
+        [ContentSerializerIgnore]
+        public int dir;
+        [ContentSerializerIgnore]
+        public int cancerCount;
+        [ContentSerializerIgnore]
+        public float cancerTimer;
+        [ContentSerializerIgnore]
+        public Random cancerRandom;
+        [ContentSerializerIgnore]
+        public List<Vector2> cancerPos;
+        /// <summary>
+        /// Which point of the circle the next bullet flies to.
+        /// </summary>
+        [ContentSerializerIgnore]
+        public int BulletCircleCounter;
+        [ContentSerializerIgnore]
+        public int MaxX;
+        [ContentSerializerIgnore]
+        public int MaxY;
+        [ContentSerializerIgnore]
+        public Vector2 Direction;
+        [ContentSerializerIgnore]
+        public Bullet[] bullets;
+        [ContentSerializerIgnore]
+        public SoundEffect bulletSound;
+        [ContentSerializerIgnore]
+        public Vector2 PlayerPosition;
+
+        private float fireTimer;
+
+        public void Update(GameTime gameTime)
+        {
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
+
+            if (RunAnimation.TextureString == "spider")
+            {
+                if (dir == 0 || spiderPos.Y <= 0)
+                    dir = 1;
+                else if (spiderPos.Y >= MaxY)
+                    dir = -1;
+
+                spiderPos.Y += dir * Speed * elapsed;
+                Position = spiderPos;
+            }
+            else if (RunAnimation.TextureString == "cancer")
+            {
+                cancerTimer -= elapsed;
+
+                if (cancerTimer <= 0.0f)
+                {
+                    cancerTimer = CancerJumpTime;
+                    Position = cancerPos[cancerRandom.Next(cancerPos.Count)];
+                    cancerCount++;
+                }
+            }
+            else
+            {
+                Position += Direction * Speed * elapsed;
+
+                Rectangle bounds = BoundingRectangle;
+                if ((bounds.X < 0 && Direction.X < 0) || (bounds.X > MaxX && Direction.X > 0))
+                    Direction.X = -Direction.X;
+                if ((bounds.Y < 0 && Direction.Y < 0) || (bounds.Y > MaxY && Direction.Y > 0))
+                    Direction.Y = -Direction.Y;
+            }
+
+            fireTimer += elapsed;
+
+            if (fireTimer >= FireInterval)
+            {
+                fireTimer = 0.0f;
+                Fire();
+            }
+        }
+
+        private void Fire()
+        {
+            foreach (Bullet bullet in bullets)
+            {
+                if (!bullet.alive)
+                {
+                    Vector2 start = BoundingRectangle.Center.ToVector2();
+                    Vector2 aim = PlayerPosition - start;
+                    float angle = (float)Math.Atan2(aim.Y, aim.X) + BulletCircleCounter * MathHelper.TwoPi / MaxBullets;
+
+                    bullet.alive = true;
+                    bullet.position = start;
+                    bullet.rotation = angle;
+                    bullet.velocity = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * BulletSpeed;
+                    bulletSound.Play(Global.volumeEffects, 0.0f, 0.0f);
+
+                    BulletCircleCounter = (BulletCircleCounter + 1) % MaxBullets;
+                    break;
+                }
+            }
+        }
+    }
+}
