@@ -23,13 +23,16 @@ namespace TheDeepCave2.Tests
     static class Play
     {
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
-        static List<Keys> keysDown;
+        public static List<Keys> keysDown;
         static TheDeepCave2 game;
 
         public static ScreenManager Manager { get; private set; }
 
         static Play()
         {
+            // Saves go to a folder of this run.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Directory.CreateTempSubdirectory("deepcave").FullName);
+
             Thread thread = new Thread(() =>
             {
                 game = new TheDeepCave2();
@@ -58,6 +61,11 @@ namespace TheDeepCave2.Tests
                 {
                     try
                     {
+                        // Each test starts in a trial game with the default options.
+                        Guide.SimulateTrialMode = true;
+                        Global.DeathCount = 0;
+                        Global.gameMode = 20;
+                        Global.reverse = Global.Reverse.Normal;
                         body();
                     }
                     catch (Exception e)
@@ -78,17 +86,12 @@ namespace TheDeepCave2.Tests
         }
 
         /// <summary>
-        /// Starts from these screens alone, in a trial game with the default options.
+        /// Starts from these screens alone.
         /// </summary>
         public static void StartWith(params GameScreen[] screens)
         {
             foreach (GameScreen screen in Manager.GetScreens())
                 Manager.RemoveScreen(screen);
-
-            Guide.SimulateTrialMode = true;
-            Global.DeathCount = 0;
-            Global.gameMode = 20;
-            Global.reverse = Global.Reverse.Normal;
 
             foreach (GameScreen screen in screens)
                 Manager.AddScreen(screen, PlayerIndex.One);
@@ -121,6 +124,36 @@ namespace TheDeepCave2.Tests
             keysDown.Add(key);
             Frames(frames);
             keysDown.Remove(key);
+        }
+
+        /// <summary>
+        /// Writes the one save slot as Save Game does, for the given level and start tile.
+        /// </summary>
+        public static void WriteSave(string level, int deathCount = 0)
+        {
+            GameSaveSimple save = new GameSaveSimple { Name = "Save State 1", Id = 1, StartPosX = 2, StartPosY = 15, Level = level, DeathCount = deathCount };
+            Global.sharedSaveDevice.Save("TheDeepCaveSave", "CaveBottomSave1.sav", stream => new System.Xml.Serialization.XmlSerializer(typeof(GameSaveSimple)).Serialize(stream, save));
+        }
+
+        /// <summary>
+        /// Plays the level from the save slot, as Load Game does.
+        /// </summary>
+        public static GameplayScreen StartLevel(string level)
+        {
+            WriteSave(level);
+            GameplayScreen gameplay = new GameplayScreen("Save/Save1");
+            StartWith(gameplay);
+            return gameplay;
+        }
+
+        public static Level LevelOf(GameplayScreen gameplay)
+        {
+            return Field<Level[]>(gameplay, "levels")[0];
+        }
+
+        public static Player PlayerOf(GameplayScreen gameplay)
+        {
+            return Field<Player>(gameplay, "player");
         }
 
         public static GameScreen Top
