@@ -14,8 +14,8 @@ namespace TheDeepCave2
     /// </summary>
     public class Enemy_Boss : Enemy
     {
-        private const float Speed = 150.0f;
-        private const float FireInterval = 0.4f;
+        private const float Speed = 100.0f;
+        private const float FireInterval = 1.0f;
         /// <summary>
         /// Seconds between two jumps of the cancer.
         /// </summary>
@@ -23,7 +23,7 @@ namespace TheDeepCave2
         /// <summary>
         /// Pixels per update.
         /// </summary>
-        private const float BulletSpeed = 4.0f;
+        private const float BulletSpeed = 3.0f;
 
         public int MaxBullets;
         public string BulletSpriteString;
