@@ -38,23 +38,7 @@ namespace TheDeepCave2
                 return;
 
             fireTimer = 0.0f;
-
-            foreach (Bullet bullet in bullets)
-            {
-                if (!bullet.alive)
-                {
-                    Vector2 start = BoundingRectangle.Center.ToVector2();
-                    Vector2 aim = PlayerPosition - start;
-                    if (aim != Vector2.Zero)
-                        aim.Normalize();
-
-                    bullet.alive = true;
-                    bullet.position = start;
-                    bullet.velocity = aim * BulletSpeed;
-                    bulletSound.Play(Global.volumeEffects, 0.0f, 0.0f);
-                    break;
-                }
-            }
+            Shoot(bullets, bulletSound, PlayerPosition, 0.0f, BulletSpeed);
         }
     }
 }

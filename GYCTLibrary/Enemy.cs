@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -99,6 +101,32 @@ namespace TheDeepCave2
             movedY = !HitsTile(BoundingRectangle);
             if (!movedY)
                 Position.Y -= step.Y;
+        }
+
+        /// <summary>
+        /// Fires the first dead bullet of the pool from the middle of the sprite, toward target
+        /// turned by angleOffset radians, at speed pixels per update. False when all are flying.
+        /// </summary>
+        protected bool Shoot(Bullet[] bullets, SoundEffect sound, Vector2 target, float angleOffset, float speed)
+        {
+            foreach (Bullet bullet in bullets)
+            {
+                if (!bullet.alive)
+                {
+                    Vector2 start = BoundingRectangle.Center.ToVector2();
+                    Vector2 aim = target - start;
+                    float angle = (float)Math.Atan2(aim.Y, aim.X) + angleOffset;
+
+                    bullet.alive = true;
+                    bullet.position = start;
+                    bullet.rotation = angle;
+                    bullet.velocity = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * speed;
+                    sound.Play(Global.volumeEffects, 0.0f, 0.0f);
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         public virtual void Draw(GameTime gameTime, SpriteBatch spriteBatch)

@@ -106,29 +106,9 @@ namespace TheDeepCave2
             if (fireTimer >= FireInterval)
             {
                 fireTimer = 0.0f;
-                Fire();
-            }
-        }
 
-        private void Fire()
-        {
-            foreach (Bullet bullet in bullets)
-            {
-                if (!bullet.alive)
-                {
-                    Vector2 start = BoundingRectangle.Center.ToVector2();
-                    Vector2 aim = PlayerPosition - start;
-                    float angle = (float)Math.Atan2(aim.Y, aim.X) + BulletCircleCounter * MathHelper.TwoPi / MaxBullets;
-
-                    bullet.alive = true;
-                    bullet.position = start;
-                    bullet.rotation = angle;
-                    bullet.velocity = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * BulletSpeed;
-                    bulletSound.Play(Global.volumeEffects, 0.0f, 0.0f);
-
+                if (Shoot(bullets, bulletSound, PlayerPosition, BulletCircleCounter * MathHelper.TwoPi / MaxBullets, BulletSpeed))
                     BulletCircleCounter = (BulletCircleCounter + 1) % MaxBullets;
-                    break;
-                }
             }
         }
     }
