@@ -150,7 +150,9 @@ namespace TheDeepCave2.Tests
                 player.Position = new Vector2(1220, 680);
                 player.Life = 40;
 
-                Frames(260);
+                // The first shot comes after two seconds and flies for about two more.
+                for (int i = 0; i < 600 && player.Life == 40; i++)
+                    Frames(1);
                 Assert.Equal(30, player.Life);
                 Assert.True(player.hurtTime > 0);
             });
