@@ -154,6 +154,7 @@ namespace TheDeepCave2.Tests
                 for (int i = 0; i < 600 && player.Life == 40; i++)
                     Frames(1);
                 Assert.Equal(30, player.Life);
+                Frames(1);
                 Assert.True(player.hurtTime > 0);
             });
         }
