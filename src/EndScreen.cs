@@ -157,6 +157,15 @@ namespace TheDeepCave2
         }
 
         /// <summary>
+        /// The texture made in LoadContent is not the content manager's, so it is released here.
+        /// </summary>
+        public override void UnloadContent()
+        {
+            BlackTexture.Dispose();
+            base.UnloadContent();
+        }
+
+        /// <summary>
         /// Event handler for when the Play Game menu entry is selected.
         /// </summary>
         void StartGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)

@@ -536,7 +536,7 @@ namespace TheDeepCave2
 
                         foreach (Enemy_Chaser enemy in levels[0].Enemy_Chaser)
                         {
-                            if (enemy.IsAlive)
+                            if (enemy.IsAlive && bullet.alive)
                             {
 
                                 Rectangle enemyBounds = new Rectangle(
@@ -569,7 +569,7 @@ namespace TheDeepCave2
 
                         foreach (Enemy_Boss enemy in levels[0].Enemy_Boss)
                         {
-                            if (enemy.IsAlive)
+                            if (enemy.IsAlive && bullet.alive)
                             {
                                 Rectangle bulletBounds = bullet.BoundingRectangle;
                                 if (bulletBounds.Intersects(enemy.BoundingRectangle))
@@ -1711,6 +1711,7 @@ namespace TheDeepCave2
                                 gameSave = content.Load<GameSave>(this.startSave);
                                 localLevel = gameSave.Level;
                                 localPlayerStartPosX = gameSave.StartPosX;
+                                localPlayerStartPosY = gameSave.StartPosY;
                                 LoadLevel(localLevel, localPlayerStartPosX, localPlayerStartPosY, Global.DoorDirection.Left, true);
                             }
                         }
@@ -1741,6 +1742,7 @@ namespace TheDeepCave2
                                 gameSave = content.Load<GameSave>(this.startSave);
                                 localLevel = gameSave.Level;
                                 localPlayerStartPosX = gameSave.StartPosX;
+                                localPlayerStartPosY = gameSave.StartPosY;
                                 LoadLevel(localLevel, localPlayerStartPosX, localPlayerStartPosY, Global.DoorDirection.Left, true);
                             }
                         }

@@ -237,9 +237,10 @@ namespace TheDeepCave2
 
             theSong = content.Load<Song>("Sound/Music/gyct_tool");
 
-            // If the player is not paused it is resumed at the music volume. If it is paused, as
-            // PauseMenuScreen leaves it, the menu song starts from the beginning and repeats.
-            if (MediaPlayer.State != MediaState.Paused)
+            // If the player is playing it goes on at the music volume. If it is paused, as
+            // PauseMenuScreen leaves it, or stopped, the menu song starts from the beginning and
+            // repeats.
+            if (MediaPlayer.State == MediaState.Playing)
             {
                 MediaPlayer.Volume = Global.volumeMusic;
                 MediaPlayer.Resume();

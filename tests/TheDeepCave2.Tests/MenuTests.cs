@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 using static TheDeepCave2.Tests.Play;
 
@@ -27,7 +28,10 @@ namespace TheDeepCave2.Tests
         {
             Run(() =>
             {
+                // Reached with the music stopped, the menu starts its song.
+                MediaPlayer.Stop();
                 MainMenuScreen menu = StartMainMenu();
+                Assert.Equal(MediaState.Playing, MediaPlayer.State);
                 Assert.Equal(new[] { "Buy the game!", "New Game", "Extended version", "Load Game", "Options", "Help", "Exit" }, EntryTexts(menu));
 
                 Press(Keys.Down);

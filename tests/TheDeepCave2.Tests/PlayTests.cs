@@ -95,7 +95,10 @@ namespace TheDeepCave2.Tests
                 Assert.True(respawned.IsAlive);
                 Assert.Equal(2 * 40 + 18, respawned.Position.X);
 
-                // The trial has four lives; the fourth death ends the game and A starts it again.
+                // The trial has four lives; the fourth death ends the game and A starts it again,
+                // at the start save's row even after a level that starts on another row.
+                float startY = respawned.Position.Y;
+                gameplay.localPlayerStartPosY = 12;
                 Global.DeathCount = 3;
                 respawned.Position = fire.BoundingRectangle.GetBottomCenter();
                 Frames(2);
@@ -104,6 +107,7 @@ namespace TheDeepCave2.Tests
                 Assert.Equal(0, Global.DeathCount);
                 Assert.True(PlayerOf(gameplay).IsAlive);
                 Assert.Equal("Levels/Level1_1", gameplay.localLevel);
+                Assert.Equal(startY, PlayerOf(gameplay).Position.Y);
 
                 // Out of the trial the mode's count of lives holds: Normal has five.
                 Guide.SimulateTrialMode = false;
@@ -113,6 +117,12 @@ namespace TheDeepCave2.Tests
                 Press(Keys.A);
                 Assert.True(PlayerOf(gameplay).IsAlive);
                 Assert.Equal(4, Global.DeathCount);
+
+                gameplay.localPlayerStartPosY = 12;
+                PlayerOf(gameplay).OnKilled(string.Empty);
+                Press(Keys.A);
+                Assert.Equal(0, Global.DeathCount);
+                Assert.Equal(startY, PlayerOf(gameplay).Position.Y);
             });
         }
 
