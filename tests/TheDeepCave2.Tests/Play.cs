@@ -8,6 +8,7 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -90,6 +91,11 @@ namespace TheDeepCave2.Tests
         /// </summary>
         public static void StartWith(params GameScreen[] screens)
         {
+            // The game leaves a level only from the pause menu, with its song paused. A song
+            // disposed while it plays can be restarted by MonoGame's streaming thread and hand
+            // its source on still playing, so that the next song fails to load.
+            MediaPlayer.Pause();
+
             foreach (GameScreen screen in Manager.GetScreens())
                 Manager.RemoveScreen(screen);
 
