@@ -1043,7 +1043,7 @@ namespace TheDeepCave2
             Vector2 pos = GetBoundsPlayer(startX, startY).GetBottomCenter();
 
             player.Position = pos;
-            if ((int)Global.reverse == -1)
+            if (Global.reverse == Global.Reverse.Reversed)
             {
                 player.flip = SpriteEffects.FlipHorizontally | SpriteEffects.FlipVertically;
             }
@@ -1690,7 +1690,7 @@ namespace TheDeepCave2
 
                                 LoadPlayer(localPlayerStartPosX, localPlayerStartPosY);
 
-                                if ((int)Global.reverse == -1)
+                                if (Global.reverse == Global.Reverse.Reversed)
                                 {
                                     player.flip = SpriteEffects.FlipVertically;
                                 }
@@ -1723,7 +1723,7 @@ namespace TheDeepCave2
 
                                 LoadPlayer(localPlayerStartPosX, localPlayerStartPosY);
 
-                                if ((int)Global.reverse == -1)
+                                if (Global.reverse == Global.Reverse.Reversed)
                                 {
                                     player.flip = SpriteEffects.FlipVertically;
                                 }
