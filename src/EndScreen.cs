@@ -269,7 +269,7 @@ namespace TheDeepCave2
             // The same value on all three channels darkens the background toward black as
             // TransitionAlpha drops, so it fades with the screen transition.
             spriteBatch.Draw(backgroundTexture, fullscreen,
-                             new Color((int)TransitionAlpha, (int)TransitionAlpha, (int)TransitionAlpha));
+                             new Color(TransitionAlpha, TransitionAlpha, TransitionAlpha));
             if (showCredits == 1)
             {
                 // Panel behind the credits column, 600 wide from x=340, full 720 high. The text is

@@ -1461,7 +1461,7 @@ namespace TheDeepCave2
             float speed = (float)randomizer.NextDouble() * explosionSize;
             Vector2 velocity = new Vector2(speed, 0);
 
-            float angle = MathHelper.ToRadians((float)randomizer.Next(360));
+            float angle = MathHelper.ToRadians(randomizer.Next(360));
 
             velocity = Vector2.Transform(velocity, Matrix.CreateRotationZ(angle));
             // Direction is twice the random velocity. With a size of 150 the starting offset can
@@ -2434,7 +2434,7 @@ namespace TheDeepCave2
             for (int i = 0; i < particleList.Count; i++)
             {
                 ParticleData particle = (ParticleData)particleList[i];
-                spriteBatch.Draw(particleTexture, particle.Position, null, particle.ModColor, (float)i, new Vector2(20), particle.Scaling, SpriteEffects.None, 1);
+                spriteBatch.Draw(particleTexture, particle.Position, null, particle.ModColor, i, new Vector2(20), particle.Scaling, SpriteEffects.None, 1);
             }
 
             spriteBatch.End();
